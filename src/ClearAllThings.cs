@@ -1,0 +1,46 @@
+using HarmonyLib;
+using UnityEngine;
+
+namespace BelvoLia
+{
+    public class ClearAllThings
+    {
+        public static void Clear() {
+            foreach (var playerid in System.Linq.Enumerable.ToList(GunManager.guns.Keys))
+            {
+                GunManager.StowGun(playerid);
+            }
+            foreach (var bulletid in System.Linq.Enumerable.ToList(GunManager.bullets.Keys))
+            {
+                GunManager.DestroyBullet(bulletid);
+            }
+        }
+
+        [HarmonyPatch(typeof(IntroCutscene.CoBegin__d), nameof(IntroCutscene.CoBegin__d.MoveNext))]
+        public static class ClearOnIntro
+        {
+            public static void Prefix()
+            {
+                Clear();
+            }
+        }
+
+        [HarmonyPatch(typeof(MeetingHud), nameof(MeetingHud.Start))]
+        public static class ClearOnMeeting
+        {
+            public static void Prefix()
+            {
+                Clear();
+            }
+        }
+
+        [HarmonyPatch(typeof(EndGameManager), nameof(EndGameManager.CoJoinGame))]
+        public static class ClearOnEnd
+        {
+            public static void Prefix()
+            {
+                Clear();
+            }
+        }
+    }
+}

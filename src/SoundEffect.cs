@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace BelvoLia
+{
+    class SoundEffect
+    {
+    }
+}
