@@ -83,6 +83,7 @@ namespace BelvoLia
         public static void BulletMurderPlayer(byte playerId, int bulletId)
         {
             if (AmongUsClient.Instance.GameState != InnerNet.InnerNetClient.GameStates.Started) return;
+            if (!bulletowners.ContainsKey(bulletId)) return;
             foreach (var pc in PlayerControl.AllPlayerControls)
             {
                 foreach (var pc2 in PlayerControl.AllPlayerControls)
@@ -99,6 +100,7 @@ namespace BelvoLia
                 UnityObjectExtensions.Destroy(bullets[bulletId]);
                 bullets.Remove(bulletId);
                 bulletowners.Remove(bulletId);
+                bullettime.Remove(bulletId);
             }
         }
         // RPCs

@@ -184,6 +184,12 @@ public class JobTests
         Program.Other.HandleRpc(67, new MessageReader(hold.ToByteArray()));
         GunManager.StowGun(0);
         GunManager.DestroyBullet(8);
+        var murder = new MessageWriter();
+        murder.Write((byte)1);
+        murder.Write(8);
+        AmongUsClient.Instance.GameState = InnerNetClient.GameStates.Started;
+        Program.Other.HandleRpc((byte)CustomRPC.BulletMurderPlayer, new MessageReader(murder.ToByteArray()));
+        Assert.False(Program.Other.Data.IsDead);
         Assert.Equal(new byte[] { 1 }, GunManager.guns.Keys);
         Assert.Equal(new[] { 7 }, GunManager.bullets.Keys);
     }
