@@ -1,4 +1,5 @@
 using HarmonyLib;
+using System.Linq;
 using UnityEngine;
 
 namespace BelvoLia
@@ -6,11 +7,11 @@ namespace BelvoLia
     public class ClearAllThings
     {
         public static void Clear() {
-            foreach (var playerid in System.Linq.Enumerable.ToList(GunManager.guns.Keys))
+            foreach (var playerid in GunManager.guns.Keys.ToList())
             {
                 GunManager.StowGun(playerid);
             }
-            foreach (var bulletid in System.Linq.Enumerable.ToList(GunManager.bullets.Keys))
+            foreach (var bulletid in GunManager.bullets.Keys.ToList())
             {
                 GunManager.DestroyBullet(bulletid);
             }

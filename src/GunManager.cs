@@ -30,7 +30,7 @@ namespace BelvoLia
             var spr = bullet.AddComponent<SpriteRenderer>();
             var bdy = bullet.AddComponent<Rigidbody2D>();
             var trf = bullet.AddComponent<RectTransform>();
-            spr.sprite = GUIExtensions.CreateSprite(ResourceManager.bullet);
+            spr.sprite = ResourceManager.bullet.CreateSprite();
             bullet.transform.position = pos + new Vector2(0, 0.3f) + (Vector2)((Quaternion.AngleAxis(angle, Vector3.forward) * new Vector3(0.5f, (angle > 90 && angle < 270) ? -0.13f : 0.13f)));
             bdy.velocity = (Quaternion.AngleAxis(angle, Vector3.forward) * new Vector3(9, 0, 0)) + momentum;
             spr.flipY = bullet.GetComponent<Rigidbody2D>().velocity.x < 0;
@@ -43,7 +43,7 @@ namespace BelvoLia
         public static void DestroyBullet(int bulletId) {
             if (bullets.ContainsKey(bulletId))
             {
-                UnityObjectExtensions.Destroy(bullets[bulletId]);
+                bullets[bulletId].Destroy();
                 bullets.Remove(bulletId);
                 bulletowners.Remove(bulletId);
                 bullettime.Remove(bulletId);
@@ -53,14 +53,14 @@ namespace BelvoLia
         {
             if (guns.ContainsKey(playerId))
             {
-                UnityObjectExtensions.Destroy(guns[playerId]);
+                guns[playerId].Destroy();
                 guns.Remove(playerId);
             }
             var gun = new GameObject();
             var spr = gun.AddComponent<SpriteRenderer>();
             var trf = gun.AddComponent<RectTransform>();
             gun.transform.position = pos + new Vector2(0, 0.3f);
-            spr.sprite = GUIExtensions.CreateSprite(ResourceManager.gun);
+            spr.sprite = ResourceManager.gun.CreateSprite();
             spr.flipY = angle > 90 && angle < 270;
             foreach (var pc in PlayerControl.AllPlayerControls)
             {
@@ -76,7 +76,7 @@ namespace BelvoLia
         {
             if (guns.ContainsKey(playerId))
             {
-                UnityObjectExtensions.Destroy(guns[playerId]);
+                guns[playerId].Destroy();
                 guns.Remove(playerId);
             }
         }
@@ -97,7 +97,7 @@ namespace BelvoLia
             }
             if (bullets.ContainsKey(bulletId))
             {
-                UnityObjectExtensions.Destroy(bullets[bulletId]);
+                bullets[bulletId].Destroy();
                 bullets.Remove(bulletId);
                 bulletowners.Remove(bulletId);
                 bullettime.Remove(bulletId);
