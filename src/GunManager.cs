@@ -31,7 +31,7 @@ namespace BelvoLia
             var bdy = bullet.AddComponent<Rigidbody2D>();
             var trf = bullet.AddComponent<RectTransform>();
             spr.sprite = ResourceManager.bullet.CreateSprite();
-            bullet.transform.position = pos + new Vector2(0, 0.3f) + (Vector2)((Quaternion.AngleAxis(angle, Vector3.forward) * new Vector3(0.5f, (angle > 90 && angle < 270) ? -0.13f : 0.13f)));
+            bullet.transform.position = pos + new Vector2(0, 0.3f) + (Vector2)(Quaternion.AngleAxis(angle, Vector3.forward) * new Vector3(0.5f, (angle > 90 && angle < 270) ? -0.13f : 0.13f));
             bdy.velocity = (Quaternion.AngleAxis(angle, Vector3.forward) * new Vector3(9, 0, 0)) + momentum;
             spr.flipY = bullet.GetComponent<Rigidbody2D>().velocity.x < 0;
             trf.eulerAngles = Vector3.forward * angle;
@@ -107,7 +107,7 @@ namespace BelvoLia
         public static void RpcFireBullet(int bulletId, byte playerId, Vector2 pos, float angle, Vector3 momentum)
         {
             FireBullet(bulletId, playerId, pos, angle, momentum);
-            var messageWriter = AmongUsClient.Instance.StartRpcImmediately((PlayerControl.LocalPlayer).NetId, (byte)CustomRPC.FireBullet, Hazel.SendOption.None, -1);
+            var messageWriter = AmongUsClient.Instance.StartRpcImmediately(PlayerControl.LocalPlayer.NetId, (byte)CustomRPC.FireBullet, Hazel.SendOption.None, -1);
             messageWriter.Write(bulletId);
             messageWriter.Write(playerId);
             messageWriter.Write(pos.x);
@@ -121,7 +121,7 @@ namespace BelvoLia
         public static void RpcDestroyBullet(int bulletId)
         {
             DestroyBullet(bulletId);
-            var messageWriter = AmongUsClient.Instance.StartRpcImmediately((PlayerControl.LocalPlayer).NetId, (byte)CustomRPC.DestroyBullet, Hazel.SendOption.None, -1);
+            var messageWriter = AmongUsClient.Instance.StartRpcImmediately(PlayerControl.LocalPlayer.NetId, (byte)CustomRPC.DestroyBullet, Hazel.SendOption.None, -1);
             messageWriter.Write(bulletId);
             AmongUsClient.Instance.FinishRpcImmediately(messageWriter);
         }
@@ -129,7 +129,7 @@ namespace BelvoLia
         public static void RpcHoldGun(byte playerId, Vector2 pos, float angle)
         {
             HoldGun(playerId, pos, angle);
-            var messageWriter = AmongUsClient.Instance.StartRpcImmediately((PlayerControl.LocalPlayer).NetId, (byte)CustomRPC.HoldGun, Hazel.SendOption.None, -1);
+            var messageWriter = AmongUsClient.Instance.StartRpcImmediately(PlayerControl.LocalPlayer.NetId, (byte)CustomRPC.HoldGun, Hazel.SendOption.None, -1);
             messageWriter.Write(playerId);
             messageWriter.Write(pos.x);
             messageWriter.Write(pos.y);
@@ -140,7 +140,7 @@ namespace BelvoLia
         public static void RpcStowGun(byte playerId)
         {
             StowGun(playerId);
-            var messageWriter = AmongUsClient.Instance.StartRpcImmediately((PlayerControl.LocalPlayer).NetId, (byte)CustomRPC.StowGun, Hazel.SendOption.None, -1);
+            var messageWriter = AmongUsClient.Instance.StartRpcImmediately(PlayerControl.LocalPlayer.NetId, (byte)CustomRPC.StowGun, Hazel.SendOption.None, -1);
             messageWriter.Write(playerId);
             AmongUsClient.Instance.FinishRpcImmediately(messageWriter);
         }
@@ -148,7 +148,7 @@ namespace BelvoLia
         public static void RpcBulletMurderPlayer(byte playerId, int bulletId)
         {
             BulletMurderPlayer(playerId, bulletId);
-            var messageWriter = AmongUsClient.Instance.StartRpcImmediately((PlayerControl.LocalPlayer).NetId, (byte)CustomRPC.BulletMurderPlayer, Hazel.SendOption.None, -1);
+            var messageWriter = AmongUsClient.Instance.StartRpcImmediately(PlayerControl.LocalPlayer.NetId, (byte)CustomRPC.BulletMurderPlayer, Hazel.SendOption.None, -1);
             messageWriter.Write(playerId);
             messageWriter.Write(bulletId);
             AmongUsClient.Instance.FinishRpcImmediately(messageWriter);
