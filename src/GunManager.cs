@@ -14,15 +14,15 @@ namespace BelvoLia
         public static Dictionary<int, float> bullettime = new Dictionary<int, float>();
         public static Dictionary<int, byte> bulletowners = new Dictionary<int, byte>();
 
-        public static float Angle(Vector2 p_vector2)
+        public static float Angle(Vector2 direction)
         {
-            if (p_vector2.x < 0)
+            if (direction.x < 0)
             {
-                return (float)(360 - (Mathf.Atan2(p_vector2.x, -p_vector2.y) * 180 / Math.PI) * -1);
+                return (float)(360 - (Mathf.Atan2(direction.x, -direction.y) * 180 / Math.PI) * -1);
             }
             else
             {
-                return (float)(Mathf.Atan2(p_vector2.x, -p_vector2.y) * 180 / Math.PI);
+                return (float)(Mathf.Atan2(direction.x, -direction.y) * 180 / Math.PI);
             }
         }
         public static void FireBullet(int bulletId, byte playerId, Vector2 pos, float angle, Vector3 momentum) {
@@ -86,12 +86,12 @@ namespace BelvoLia
             if (!bulletowners.ContainsKey(bulletId)) return;
             foreach (var pc in PlayerControl.AllPlayerControls)
             {
-                foreach (var pc2 in PlayerControl.AllPlayerControls)
+                foreach (var killer in PlayerControl.AllPlayerControls)
                 {
-                    if (pc.PlayerId == playerId && pc2.PlayerId == bulletowners[bulletId])
+                    if (pc.PlayerId == playerId && killer.PlayerId == bulletowners[bulletId])
                     {
                         CancelSnapTo.cancel++;
-                        pc2.MurderPlayer(pc);
+                        killer.MurderPlayer(pc);
                     }
                 }
             }

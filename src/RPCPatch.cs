@@ -20,9 +20,9 @@ namespace BelvoLia
                         float posx = reader.ReadSingle();
                         float posy = reader.ReadSingle();
                         float angle = reader.ReadSingle();
-                        float mbx = reader.ReadSingle();
-                        float mby = reader.ReadSingle();
-                        GunManager.FireBullet(bulletId, playerId, new Vector2(posx, posy), angle, new Vector3(mbx, mby));
+                        float momentumx = reader.ReadSingle();
+                        float momentumy = reader.ReadSingle();
+                        GunManager.FireBullet(bulletId, playerId, new Vector2(posx, posy), angle, new Vector3(momentumx, momentumy));
                     }
                     break;
                 case (byte)CustomRPC.DestroyBullet: {
