@@ -95,13 +95,7 @@ namespace BelvoLia
                     }
                 }
             }
-            if (bullets.ContainsKey(bulletId))
-            {
-                bullets[bulletId].Destroy();
-                bullets.Remove(bulletId);
-                bulletowners.Remove(bulletId);
-                bullettime.Remove(bulletId);
-            }
+            DestroyBullet(bulletId);
         }
         // RPCs
         public static void RpcFireBullet(int bulletId, byte playerId, Vector2 pos, float angle, Vector3 momentum)
